@@ -173,7 +173,7 @@ public class Ball : MonoBehaviour {
             rightPlayerPointsInfo.text = "" + ++rightPlayerPoints;
             // The player who conceded the point serves next; ResetAssets places the ball on that
             // player's side.
-            turnOfLeftPlayer = false;
+            turnOfLeftPlayer = true;
             playerHits = 0;
             leftPlayer.SetActive(false);
             rightPlayer.SetActive(false);
@@ -186,7 +186,7 @@ public class Ball : MonoBehaviour {
         else if (tagOfCollision == "RightDangerZone") {
             getPointSound.Play();
             leftPlayerPointsInfo.text = "" + ++leftPlayerPoints;
-            turnOfLeftPlayer = true;
+            turnOfLeftPlayer = false;
             playerHits = 0;
             leftPlayer.SetActive(false);
             rightPlayer.SetActive(false);

@@ -33,7 +33,7 @@ public class BallTests {
         Assert.Contains("Schläger (-6,80; 0,00)", scene.Turn("D"));
         Assert.Equal(new Vector2(8, 4), body.velocity with { y = Math.Abs(body.velocity.y) });
         Assert.Contains("Schläger (-7,10; 0,00) (7,10; 0,00)  Punkte 0:0  Zeit: 89,6 sec", scene.Turn("20"));
-        Miss(-7.9f);
+        Miss(7.9f);
         Assert.Contains("Ball (6,63; 0,00)", scene.Turn("D"));
         Assert.Contains("(6,80; 0,00)", scene.Turn("LeftArrow"));
         Assert.Equal(-8, body.velocity.x, 3);
@@ -68,15 +68,17 @@ public class BallTests {
     }
 
     [Fact]
-    public void MissGivesOtherPlayerPointAndBallIsBackOneSecondLater() {
+    public void MissGivesOtherPlayerPointAndMissingPlayerServesOneSecondLater() {
         scene.Turn("D W 5");
         Throw(-6.5f, 1, -5);
         scene.Turn("5");
         Throw(-7.9f, 3, -10);
         Assert.Contains("Ball versteckt  Schläger versteckt versteckt  Punkte 0:1", scene.Turn("49"));
         Assert.Contains("Ton: Punkt", output.ToString());
-        Assert.Contains("Schläger (-7,10; 0,00) (7,10; 0,00)", scene.Turn("3"));
-        scene.Turn("D LeftArrow");
+        Assert.Contains("Ball (-6,63; 0,00)  Schläger (-7,10; 0,00) (7,10; 0,00)", scene.Turn("3"));
+        Assert.Contains("Ball (-6,63; 0,00)", scene.Turn("LeftArrow"));
+        scene.Turn("D");
+        Assert.Equal(8, body.velocity.x, 3);
         // The hit count starts again: the first paddle hit of this rally keeps the speed.
         Throw(6.5f, 0, 5);
         scene.Turn("5");
@@ -110,8 +112,8 @@ public class BallTests {
     [Fact]
     public void NewGameStartsOverWithLeftServing() {
         scene.Turn("D");
-        Miss(-7.9f);
-        Assert.Contains("Punkte 0:1", scene.Turn("NewGame"));
+        Miss(7.9f);
+        Assert.Contains("Punkte 1:0", scene.Turn("NewGame"));
         scene.Turn("4500");
         Assert.EndsWith("Ball (-6,63; 0,00)  Schläger (-7,10; 0,00) (7,10; 0,00)  Punkte 0:0  Zeit: 90,0 sec (weiß)  ", scene.Turn("NewGame"));
         scene.Turn("D");

@@ -76,6 +76,7 @@ public class Scene {
                 return "Unbekannt: " + words[i];
             }
         }
+        // The scene wires each button to Ball's On<name>ButtonClick.
         foreach (var button in clicks) {
             if (button.gameObject.activeSelf) {
                 ball.SendMessage("On" + button.gameObject.name + "ButtonClick");

@@ -141,8 +141,7 @@ public class Ball : MonoBehaviour {
                 }
             }
 
-            string formattedTime = string.Format("Zeit: {0:0.0} sec", timeDifference);
-            timeInfo.text = formattedTime;
+            timeInfo.text = string.Format("Zeit: {0:0.0} sec", timeDifference);
         }
     }
 
